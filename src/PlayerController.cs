@@ -83,7 +83,7 @@ public class PlayerController : MonoBehaviour {
 		// way round.
 		_leftWingPivot.transform.localEulerAngles = new Vector3(flapDist, 0, 0);
 		
-		var flapAmount = flapDist - _leftWingPivot.transform.localEulerAngles.x;
+		var flapAmount = flapDist - localAngle.x;
 		// If the wing is flapping upwards
 		if (flapAmount > 0) {
 			// Apply upwards force
@@ -127,7 +127,7 @@ public class PlayerController : MonoBehaviour {
 		var flapDist = Mathf.LerpAngle(localAngle.x,  _rightWingAngle, Time.deltaTime * _wingSmoothnessFactor);
 		_rightWingPivot.transform.localEulerAngles = new Vector3( flapDist, 0, 0);
 		
-		var flapAmount = flapDist - _rightWingPivot.transform.localEulerAngles.x;
+		var flapAmount = flapDist - localAngle.x;
 		// IF the wing is flapping upwards
 		if (flapAmount < 0) {
 			// Apply upwards force

@@ -6,6 +6,7 @@ using Xunit;
 
 // One class, so that no two tests share the engine's static state at once.
 public class GameTests {
+	static readonly string[] _leftFlap = { "KBLeft -1", "run 60", "KBLeft 1", "run 60" };
 	readonly StringWriter _out = new StringWriter();
 
 	public GameTests() {
@@ -115,5 +116,38 @@ public class GameTests {
 		body.velocity = new Vector3(0, -100, -5);
 		run("run 1");
 		Assert.Equal(new Vector3(0, -50, 0), body.velocity);
+	}
+
+	[Fact]
+	public void flappingWingsLiftPushForwardAndSteer() {
+		run(_leftFlap);
+		var v = body.velocity;
+		Assert.True(v.y > 0 && v.z > 0 && v.x > 0);
+		run("KBRight 1", "run 60", "KBRight -1", "run 60");
+		Assert.True(body.velocity.x < v.x && body.velocity.y > v.y);
+	}
+
+	[Fact]
+	public void liftIsCutToAHundredthAboveTheVerticalLimit() {
+		run(_leftFlap);
+		var low = body.velocity;
+		Program.load(1);
+		bird.position = new Vector3(0, 300, 0);
+		run(_leftFlap);
+		Assert.Equal(low.y / 100, body.velocity.y, 4);
+		Assert.Equal(low.z, body.velocity.z, 4);
+	}
+
+	[Fact]
+	public void stickAimsTheWingAtItsAngle() {
+		run("LeftHorizontal 1", "LeftVertical 1", "run 100");
+		Assert.Equal(45, Program.find("LeftWingPivot").transform.localEulerAngles.x, 3);
+	}
+
+	[Fact]
+	public void distanceTextShowsTheMetresFlown() {
+		body.velocity = new Vector3(0, 0, 15);
+		run("run 100");
+		Assert.Equal("Traversed: 2 meters!", Program.find("DistanceText").GetComponent<Text>().text);
 	}
 }
