@@ -158,7 +158,8 @@ public class PlayerController : MonoBehaviour {
 	
 	// Check if the pause button is pressed.
 	void getButtonInput() {
-		if (Input.GetButtonDown ("Pause")) {
+		// Time stopped while not paused means victory or game over; pausing then does nothing.
+		if (Input.GetButtonDown ("Pause") && (_isPaused || Time.timeScale > 0)) {
 			_isPaused = !_isPaused;
 			// At timeScale 0 physics stops, but Update keeps polling input.
 			Time.timeScale = _isPaused ? 0: 1;
