@@ -62,8 +62,8 @@ public class PlayerController : MonoBehaviour {
 
 		// If joystick is pressed as far as possible to the right, gets the desired angle
 		if (LX > 0.4) {
-			// 57.29578 converts radians to degrees; LX = 1, LY = 1 gives 45.
-			_leftWingAngle = 57.29578f * Mathf.Atan2(LY, LX);
+			// LX = 1, LY = 1 gives 45 degrees.
+			_leftWingAngle = Mathf.Rad2Deg * Mathf.Atan2(LY, LX);
 		// We would rarely want to flap our wings downwards or upwards completely, so
 		// let's restrict these movements as well
 		} else if (LY >= 0.1 || LY <= -0.1) {
@@ -109,7 +109,7 @@ public class PlayerController : MonoBehaviour {
 		
 		// If joystick is pressed as far as possible to the left, get the desired angle
 		if (RX > 0.4) {
-			_rightWingAngle = 57.29578f * Mathf.Atan2(RY, RX);
+			_rightWingAngle = Mathf.Rad2Deg * Mathf.Atan2(RY, RX);
 		// We would rarely want to flap our wings downwards or upwards completely, so
 		// let's restrict these movements as well
 		} else if (RY >= 0.1 || RY <= -0.1) {

@@ -17,6 +17,7 @@ namespace UnityEngine {
 
 	public static class Mathf {
 		public const float PI = (float)Math.PI;
+		public const float Rad2Deg = 57.29578f;
 		public static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(max, value));
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		// From a towards b by the fraction t of the short way round, t clamped to 0..1.
